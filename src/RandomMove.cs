@@ -80,8 +80,8 @@ public class RandomMove : MonoBehaviour {
 
 					Vector3 toOther = this.transform.position - Truck.position;
 					// Measures the angle between the truck-to-creature offset and the truck's
-					// world position vector; under 150 degrees counts as a hit.
-					float angle = Vector3.Angle(toOther , Truck.position);
+					// facing; under 150 degrees counts as a hit.
+					float angle = Vector3.Angle(toOther , Truck.forward);
 
 					if(angle < 150){
 
@@ -106,7 +106,7 @@ public class RandomMove : MonoBehaviour {
 
 								GetComponent<BoxCollider>().enabled = false;
 
-								gameObject.tag = "untagged";
+								gameObject.tag = "Untagged";
 
 		                      	GetComponent<BoxCollider>().enabled = false;
 
@@ -116,10 +116,8 @@ public class RandomMove : MonoBehaviour {
 	
 					}else{
 							print(counter);
-							// This runs on every frame the jump attack qualifies, so one attack
-							// can queue several Damage calls, each adding one hit two seconds
-							// later.
-							Invoke("Damage", 2.0f);
+							// One hit at a time is queued, to land two seconds later.
+							if(!IsInvoking("Damage")) Invoke("Damage", 2.0f);
 						
 
 					}
@@ -147,7 +145,7 @@ public class RandomMove : MonoBehaviour {
 					// take angle
 					
 					Vector3 toOther = this.transform.position - Truck.position;
-					float angle = Vector3.Angle(toOther , Truck.position);
+					float angle = Vector3.Angle(toOther , Truck.forward);
 					print("Angle: " + angle);
 
 					if(angle < 150){
@@ -165,13 +163,13 @@ public class RandomMove : MonoBehaviour {
 							nav.Stop();
 							GetComponent<BoxCollider>().enabled = false;
 							
-							gameObject.tag = "untagged";
+							gameObject.tag = "Untagged";
 							
 							counter = 0;
 							
 						}else{
 							print(counter);
-							Invoke("Damage", 2.0f);
+							if(!IsInvoking("Damage")) Invoke("Damage", 2.0f);
 							
 							
 						}
@@ -228,7 +226,7 @@ public class RandomMove : MonoBehaviour {
 					// take angle
 					
 					Vector3 toOther = this.transform.position - Truck.position;
-					float angle = Vector3.Angle(toOther , Truck.position);
+					float angle = Vector3.Angle(toOther , Truck.forward);
 					
 					if(angle < 150){
 						
@@ -243,10 +241,12 @@ public class RandomMove : MonoBehaviour {
 								Invoke("Die",5.0f);
 								
 								isDied = true;
+
+								nav.Stop();
 								
 								GetComponent<BoxCollider>().enabled = false;
 								
-								gameObject.tag = "untagged";
+								gameObject.tag = "Untagged";
 								
 								GetComponent<BoxCollider>().enabled = false;
 								
@@ -256,7 +256,7 @@ public class RandomMove : MonoBehaviour {
 							
 						}else{
 							print(counter);
-							Invoke("Damage", 2.0f);
+							if(!IsInvoking("Damage")) Invoke("Damage", 2.0f);
 							
 							
 						}
@@ -327,7 +327,7 @@ public class RandomMove : MonoBehaviour {
 					// take angle
 					
 					Vector3 toOther = this.transform.position - Truck.position;
-					float angle = Vector3.Angle(toOther , Truck.position);
+					float angle = Vector3.Angle(toOther , Truck.forward);
 					
 					if(angle < 150){
 						
@@ -339,7 +339,7 @@ public class RandomMove : MonoBehaviour {
 
 								Invoke("Die", 5.0f);
 
-								gameObject.tag = "untagged";
+								gameObject.tag = "Untagged";
 
 
 								nav.Stop();
@@ -348,7 +348,7 @@ public class RandomMove : MonoBehaviour {
 							
 						}else{
 							print(counter);
-							Invoke("Damage", 2.0f);
+							if(!IsInvoking("Damage")) Invoke("Damage", 2.0f);
 							
 							
 						}

@@ -76,7 +76,7 @@ namespace UnityEngine {
 	public class Transform : Component {
 		readonly List<Transform> children = new();
 
-		public Vector3 position;
+		public Vector3 position, forward = new(0, 0, 1);
 
 		public Transform parent { set => value.children.Add(this); }
 
@@ -105,6 +105,8 @@ namespace UnityEngine {
 		public static void print(object message) => Console.WriteLine(message);
 
 		public void Invoke(string methodName, float time) => PlayerLoop.invokes.Add((PlayerLoop.time + time, this, methodName));
+
+		public bool IsInvoking(string methodName) => PlayerLoop.invokes.Exists(i => i.behaviour == this && i.method == methodName);
 	}
 
 	// Moves its transform straight toward its destination at speed: no mesh, no path finding.

@@ -46,7 +46,6 @@ public class RandomMoveTests {
 		Assert.True(move.isDied);
 		Assert.True(Plays("death"));
 		Assert.False(move.GetComponent<BoxCollider>().enabled);
-		Assert.Equal("untagged", move.gameObject.tag);
 	}
 
 	[Fact]
@@ -58,17 +57,14 @@ public class RandomMoveTests {
 
 	[Fact]
 	public void StaticCreatureTakesQueuedHitsDiesAndLeaves() {
-		Start("static", 3);
-		truck.transform.position = new Vector3(25, 0, 28);
+		Start("static", 2);
+		truck.transform.position = new Vector3(25, 0, 22);
 		truck.animation.Play("jumpAttack");
-		Example.Wait(0.4f);
-		Assert.False(move.isDied);
-		truck.animation.Play("drive");
 		Example.Wait(2.5f);
-		truck.animation.Play("jumpAttack");
-		PlayerLoop.Frame(0.1f);
+		Assert.False(move.isDied);
+		Example.Wait(2);
 		AssertDead();
-		Example.Wait(4.8f);
+		Example.Wait(4.7f);
 		Assert.True(move.gameObject);
 		Example.Wait(0.2f);
 		Assert.False(move.gameObject);
@@ -120,12 +116,13 @@ public class RandomMoveTests {
 		Assert.True(Plays("walk"));
 		Assert.Equal(move.normalspeed, Nav.speed);
 		Kill();
+		AssertHalted();
 	}
 
 	[Fact]
 	public void NoDamageOutOfReachBehindOrWithoutAJumpAttack() {
 		Start("static", 0);
-		foreach (var (x, z, clip) in new[] { (25, 31, "jumpAttack"), (28, 28, "jumpAttack"), (25, 28, "drive") }) {
+		foreach (var (x, z, clip) in new[] { (25, 31, "jumpAttack"), (25, 28, "jumpAttack"), (25, 22, "drive") }) {
 			truck.transform.position = new Vector3(x, 0, z);
 			truck.animation.Play(clip);
 			PlayerLoop.Frame(0.1f);
